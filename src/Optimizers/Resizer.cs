@@ -1,0 +1,80 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace LeftImage.Optimizers
+{
+    /// <summary>
+    /// Proportional shrink that never enlarges and keeps the aspect ratio.
+    /// </summary>
+    public class Resizer
+    {
+        /// <summary>
+        /// Resizes a System.Drawing.Bitmap to the width and/or height specified.
+        /// This will also resize proportionally in such a manner that neither the
+        /// maxWidth or maxHeight passed are exceeded.
+        /// </summary>
+        /// <param name="originalBitmap">Image</param>
+        /// <param name="maxWidth">The resized maximum width</param>
+        /// <param name="maxHeight">The resized maximum height</param>
+        /// <returns></returns>
+        public static System.Drawing.Bitmap Resize(System.Drawing.Bitmap originalBitmap, int? maxWidth, int? maxHeight)
+        {
+            var originalImage = originalBitmap;
+
+            // A missing limit becomes 0, which disables resizing along that side.
+            var maxH = (maxHeight.HasValue) ? maxHeight.Value : 0;
+            var maxW = (maxWidth.HasValue) ? maxWidth.Value : 0;
+
+            int width = (!originalImage.Size.IsEmpty) ? originalImage.Size.Width : maxW;
+            int height = (!originalImage.Size.IsEmpty) ? originalImage.Size.Height : maxH;
+
+            int differenceWidth = width - maxW;
+            int differenceHeight = height - maxH;
+
+            // Breaks the tie for a square image with equal overshoot so the width branch is taken.
+            if (width.Equals(height) && differenceWidth.Equals(differenceHeight))
+            {
+                differenceWidth += 1;
+            }
+
+            // Shrinks along the side that exceeds its limit by more pixels; with one limit null
+            // only the other side is considered.
+            bool resizeForWidth = maxW > 0 && width > maxW && differenceWidth > -1 && (differenceWidth > differenceHeight || maxHeight == null);
+            bool resizeForHeight = maxH > 0 && height > maxH && differenceHeight > -1 && (differenceHeight > differenceWidth || maxWidth == null);
+
+            if (resizeForWidth || resizeForHeight)
+            {
+                if (resizeForWidth)
+                {
+                    int size = width;
+                    // Example: 1000x500 with max width 400 gives ratio 2.5, so the result is
+                    // 400x200.
+                    decimal ratio = Math.Abs(size / (decimal)maxWidth.Value);
+                    width = maxW;
+                    height = (int)Math.Round((decimal)height / ratio);
+                }
+                else
+                {
+                    int size = height;
+                    decimal ratio = Math.Abs(size / (decimal)maxHeight.Value);
+                    height = maxH;
+                    width = (int)Math.Round((decimal)width / ratio);
+                }
+
+            }
+
+            // This constructor already scales the image; the draw below repaints it with bicubic
+            // quality.
+            var resizedImg = new System.Drawing.Bitmap(originalImage, width, height);
+            System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(resizedImg);
+
+            graphics.SmoothingMode = SmoothingMode.AntiAlias;
+            graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+
+            graphics.DrawImage(originalImage, 0, 0, width, height);
+
+            return resizedImg;
+        }
+    }
+}
