@@ -98,8 +98,10 @@ namespace LeftImage.Optimizers
 			{
 				// New scaled bitmap.
 				newBitmap = new Bitmap(newWidth, newHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-				// Copies the source DPI so the output keeps the same physical size metadata.
-				newBitmap.SetResolution(originalBitmap.HorizontalResolution, originalBitmap.VerticalResolution);
+				// Copies the source DPI so the output keeps the same physical size metadata. Only when
+				// the source has one: libgdiplus reports 0 for bitmaps made in memory, which SetResolution rejects.
+				if (originalBitmap.HorizontalResolution > 0 && originalBitmap.VerticalResolution > 0)
+					newBitmap.SetResolution(originalBitmap.HorizontalResolution, originalBitmap.VerticalResolution);
 				using (Graphics graphicsHandle = Graphics.FromImage(newBitmap))
 				{
 					graphicsHandle.InterpolationMode = InterpolationMode.HighQualityBicubic;

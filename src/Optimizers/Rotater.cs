@@ -33,10 +33,10 @@ namespace LeftImage.Optimizers
 
             var radians = angle * Math.PI / 180;
 
-            // Moves negative angles into [0, 2π). Angles of 2π or more are not reduced and fall
-            // into the final else branch.
+            // Moves any angle into [0, 2π).
             var radiansAbs = radians;
             while (radiansAbs < 0) radiansAbs += 2 * Math.PI;
+            while (radiansAbs >= 2 * Math.PI) radiansAbs -= 2 * Math.PI;
 
             // spanA–spanD are the projections of the edges onto the axes. For example, 100x50 at
             // 30°: spanA=86.6, spanB=50, spanC=43.3, spanD=25, giving a 112x94 canvas.

@@ -35,8 +35,10 @@ namespace LeftImage.Optimizers
 
             //Create bitmap to work with
             System.Drawing.Bitmap resizedbitmap = new System.Drawing.Bitmap(destWidth, destHeight, PixelFormat.Format24bppRgb);
-            // Keeps the source DPI so the physical print size scales with the pixel size.
-            resizedbitmap.SetResolution(originalBitmap.HorizontalResolution, originalBitmap.VerticalResolution);
+            // Keeps the source DPI so the physical print size scales with the pixel size. Only when
+            // the source has one: libgdiplus reports 0 for bitmaps made in memory, which SetResolution rejects.
+            if (originalBitmap.HorizontalResolution > 0 && originalBitmap.VerticalResolution > 0)
+                resizedbitmap.SetResolution(originalBitmap.HorizontalResolution, originalBitmap.VerticalResolution);
 
             //Now add the graphics
             System.Drawing.Graphics grPhoto = System.Drawing.Graphics.FromImage(resizedbitmap);
