@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Linq;
@@ -300,6 +301,12 @@ namespace LeftImage
 
         #endregion Custom Properties
 
+        #region Events
+        public event EventHandler BeforeSave;
+        public event EventHandler ItemSave;
+        public event EventHandler AfterSave;
+        #endregion Events
+
         #region Methodes
         public void Go()
         {
@@ -312,30 +319,37 @@ namespace LeftImage
                 throw new FormatException("The uploaded file type is not supported");
             }
 
-            // Throws NotSupportedException for any non-image content type, including an allowed
-            // zip.
-            var img = new WebImage(this);
-            ProcessEffectsAndSave(img);
+            // An allowed zip gives each of its images; anything else must be an image, or
+            // WebImage throws NotSupportedException.
+            List<ImageBase> images = isZipFile ? this.LoadZipFile().Images : new List<ImageBase> { new WebImage(this) };
+            for (int i = 0; i < images.Count; i++)
+            {
+                ProcessEffectsAndSave(images[i], i == 0);
+            }
+
+            OnAfterSave(EventArgs.Empty);
         }
 
         public void OnBeforeSave(EventArgs args)
         {
+            if (BeforeSave != null) { BeforeSave(this, args); }
         }
 
         public void OnItemSave(EventArgs args)
         {
+            if (ItemSave != null) { ItemSave(this, args); }
         }
 
         public void OnAfterSave(EventArgs args)
         {
+            if (AfterSave != null) { AfterSave(this, args); }
         }
 
-        private void ProcessEffectsAndSave(IImageBase img)
+        private void ProcessEffectsAndSave(IImageBase img, bool isFirst)
         {
             bool resizeMatch = true;
 
-            // All effects below run only when a width or height is set; with neither set, nothing
-            // is resized, rotated, cropped or scaled.
+            // The size rules apply only when a width or height is set.
             if (!(ImageWidth == null && ImageHeight == null))
             {
                 resizeMatch = true;
@@ -377,29 +391,31 @@ namespace LeftImage
                     }
 
                 }
-
-                if (DoResize)
-                {
-                    img.Resize(ImageWidth, ImageHeight);
-                }
-
-                if (DoRotate)
-                {
-                    img.Rotate(RotateAngle, RotateBackgroundColor);
-                }
-
-                if (DoCrop)
-                {
-                    // Uses the cached anchor, which is null unless the CropAnchorPosition getter
-                    // was read earlier in the request.
-                    img.Crop(CropWidth, CropHeight, _cropAnchorPosition);
-                }
-
-                if (DoScale)
-                {
-                    img.Scale(ScalePercent);
-                }
             }
+
+            if (DoResize)
+            {
+                img.Resize(ImageWidth, ImageHeight);
+            }
+
+            if (DoRotate)
+            {
+                img.Rotate(RotateAngle, RotateBackgroundColor);
+            }
+
+            if (DoCrop)
+            {
+                img.Crop(CropWidth, CropHeight, (Enums.CropAnchorPosition)Enum.Parse(typeof(Enums.CropAnchorPosition), CropAnchorPosition));
+            }
+
+            if (DoScale)
+            {
+                img.Scale(ScalePercent);
+            }
+
+            if (isFirst) { OnBeforeSave(EventArgs.Empty); }
+            img.Save();
+            OnItemSave(EventArgs.Empty);
         }
 
         private void ValidationScriptRegister()

@@ -37,16 +37,17 @@ namespace LeftImage.Tests
             var bottom = Cropper.Crop(tall, 50, 50, CropAnchorPosition.Bottom);
 
             Assert.Equal(new Size(50, 50), top.Size);
-            Assert.True(Pictures.IsRed(top.GetPixel(25, 25)));
-            Assert.False(Pictures.IsRed(bottom.GetPixel(25, 25)));
+            // A centred crop would be red above its middle and blue below.
+            Assert.True(Pictures.IsRed(top.GetPixel(25, 47)));
+            Assert.False(Pictures.IsRed(bottom.GetPixel(25, 2)));
         }
 
         [Fact]
         public void CropAnchorsSidewaysOnAWideImageAndCentresByDefault()
         {
             var wide = Pictures.Halves(200, 100);
-            Assert.True(Pictures.IsRed(Cropper.Crop(wide, 50, 50, CropAnchorPosition.Left).GetPixel(25, 25)));
-            Assert.False(Pictures.IsRed(Cropper.Crop(wide, 50, 50, CropAnchorPosition.Right).GetPixel(25, 25)));
+            Assert.True(Pictures.IsRed(Cropper.Crop(wide, 50, 50, CropAnchorPosition.Left).GetPixel(47, 25)));
+            Assert.False(Pictures.IsRed(Cropper.Crop(wide, 50, 50, CropAnchorPosition.Right).GetPixel(2, 25)));
             // Top does not apply across; the crop keeps the middle, where the halves meet.
             var centred = Cropper.Crop(wide, 50, 50, CropAnchorPosition.Top);
             Assert.True(Pictures.IsRed(centred.GetPixel(5, 25)));
