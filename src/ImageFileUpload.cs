@@ -405,7 +405,9 @@ namespace LeftImage
 
             if (DoCrop)
             {
-                img.Crop(CropWidth, CropHeight, (Enums.CropAnchorPosition)Enum.Parse(typeof(Enums.CropAnchorPosition), CropAnchorPosition));
+                // Reading the CropAnchorPosition setting sets _cropAnchorPosition from it.
+                var cropAnchorPosition = CropAnchorPosition;
+                img.Crop(CropWidth, CropHeight, _cropAnchorPosition);
             }
 
             if (DoScale)
