@@ -59,8 +59,10 @@ namespace LeftImage.Optimizers
                 spanD = Math.Abs(Math.Cos(radiansAbs)) * originalWidth;
             }
 
-            double resultWidth = spanA + spanD;
-            double resultHeight = spanC + spanB;
+            // Rounding the sums to a few decimals drops the floating-point residue of right angles
+            // (cos 90° is about 6e-17, not 0), which would otherwise add a pixel when rounded up.
+            double resultWidth = Math.Round(spanA + spanD, 6);
+            double resultHeight = Math.Round(spanC + spanB, 6);
 
             // Rounding up keeps the whole rotated image inside the canvas; the extra fraction is
             // filled with the background.

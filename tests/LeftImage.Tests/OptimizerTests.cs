@@ -61,12 +61,11 @@ namespace LeftImage.Tests
             foreach (var angle in new float[] { 90, 450 })
             {
                 var rotated = new GenericImage(Pictures.Halves(100, 50)).Rotate(angle, Color.White).OptimizedBitmap;
-                // The canvas is rounded up, so cos(90°) just above zero may add a column.
-                Assert.InRange(rotated.Width, 50, 51);
-                Assert.Equal(100, rotated.Height);
+                Assert.Equal(new Size(50, 100), rotated.Size);
                 Assert.True(Pictures.IsRed(rotated.GetPixel(45, 5)));
                 Assert.False(Pictures.IsRed(rotated.GetPixel(45, 95)));
             }
+            Assert.Equal(new Size(100, 50), new GenericImage(Pictures.Halves(100, 50)).Rotate(180, Color.White).OptimizedBitmap.Size);
         }
 
         [Fact]

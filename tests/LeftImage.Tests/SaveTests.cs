@@ -53,8 +53,7 @@ namespace LeftImage.Tests
             // The crop to 60 wide and 30 tall comes before the quarter turn.
             var info = new ImageInfo().SetRotate(90, Color.White).SetCrop(CropAnchorPosition.Top, 30, 60).SetScale(50);
             var turned = Pictures.Halves(400, 200).Process(info).OptimizedBitmap;
-            Assert.InRange(turned.Width, 30, 31);
-            Assert.Equal(60, turned.Height);
+            Assert.Equal(new Size(30, 60), turned.Size);
         }
 
         [Fact]

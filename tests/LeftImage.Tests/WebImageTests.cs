@@ -33,7 +33,7 @@ namespace LeftImage.Tests
             Assert.Equal("30x20", Run("Crop", "a.png", "image/png", png));
             Assert.Equal("40x20", Run("Scale", "a.png", "image/png", png));
             Assert.Equal("100x50", Run("Resize", "a.png", "image/png", png));
-            Assert.Contains(Run("Rotate", "a.png", "image/png", png), new[] { "200x400", "201x400" });
+            Assert.Equal("200x400", Run("Rotate", "a.png", "image/png", png));
         }
 
         [Fact]
