@@ -31,8 +31,8 @@ namespace LeftImage
 		public string Path { get; set; }
 		public string FileName { get; set; }
 		public PathInfo FinalPathInfo { get; set; }
-		public int Width { get; private set; }
-		public int Height { get; private set; }
+		public int Width { get { return OriginalBitmap.Width; } }
+		public int Height { get { return OriginalBitmap.Height; } }
 		public List<ImageInfo> SavedImages { get; set; }
 		#endregion
 

@@ -201,14 +201,12 @@ namespace LeftImage
             }
         }
 
-        [System.ComponentModel.DefaultValue(true)]
+        [System.ComponentModel.DefaultValue(false)]
         [System.ComponentModel.Description()]
         public bool AllowZip
         {
             get
             {
-                // A missing ViewState entry reads as false even though the designer default says
-                // true.
                 bool allowSave = ViewState["AllowZip"] != null && (bool)ViewState["AllowZip"];
 
                 return allowSave;
@@ -354,14 +352,13 @@ namespace LeftImage
             {
                 resizeMatch = true;
 
-                // Any difference counts as a mismatch, so smaller images also fail unless auto fix
-                // applies.
-                if (ImageWidth != null && !ImageWidth.Value.Equals(img.OriginalBitmap.Width))
+                // Under "Fixed" any difference counts as a mismatch; under "Max" only a larger side.
+                if (ImageWidth != null && !ImageWidth.Value.Equals(img.OriginalBitmap.Width) && !(SizeRestriction.ToLower().Equals("max") && img.OriginalBitmap.Width < ImageWidth.Value))
                 {
                     resizeMatch = false;
                 }
 
-                if (ImageHeight != null && !ImageHeight.Value.Equals(img.OriginalBitmap.Height))
+                if (ImageHeight != null && !ImageHeight.Value.Equals(img.OriginalBitmap.Height) && !(SizeRestriction.ToLower().Equals("max") && img.OriginalBitmap.Height < ImageHeight.Value))
                 {
                     resizeMatch = false;
                 }
@@ -437,20 +434,18 @@ namespace LeftImage
         #region Overrides
         protected override void OnLoad(EventArgs aEventArgs)
         {
-            // The validator is added on first load only, so it is not recreated on postbacks.
-            if (!this.Page.IsPostBack)
-            {
-                base.OnLoad(aEventArgs);
+            base.OnLoad(aEventArgs);
 
-                var customValidator = new CustomValidator();
-                customValidator.Display = ValidatorDisplay.Dynamic;
-                customValidator.ControlToValidate = this.ID;
-                customValidator.ClientValidationFunction = "isImageExtensionCheck";
-                // The message always lists zip, even when AllowZip is false and the script rejects
-                // it.
-                customValidator.ErrorMessage = "&lt;br>Incorrect image type. Supported image types are: jpeg | jpg | png | gif | bmp | zip";
-                this.Controls.Add(customValidator);
-            }
+            // The validator is added on every load, postbacks included: the page does not recreate
+            // controls added in code.
+            var customValidator = new CustomValidator();
+            customValidator.Display = ValidatorDisplay.Dynamic;
+            customValidator.ControlToValidate = this.ID;
+            customValidator.ClientValidationFunction = "isImageExtensionCheck";
+            // The message always lists zip, even when AllowZip is false and the script rejects
+            // it.
+            customValidator.ErrorMessage = "&lt;br>Incorrect image type. Supported image types are: jpeg | jpg | png | gif | bmp | zip";
+            this.Controls.Add(customValidator);
         }
 
         override protected void OnPreRender(EventArgs e)

@@ -35,9 +35,11 @@ namespace LeftImage
 				throw new FileNotFoundException("Could not find the zip file.");
 			}
 
-			// The stream stays open after loading; LoadZipFile reads it but never closes it.
-			FileStream zipFile = File.OpenRead(zipFilePath);
-			LoadZipFile(zipFile);
+			// The file is closed once its images are loaded.
+			using (FileStream zipFile = File.OpenRead(zipFilePath))
+			{
+				LoadZipFile(zipFile);
+			}
 		}
 
 		/// <summary>
@@ -64,9 +66,14 @@ namespace LeftImage
 			// known Length. Archives of 2 GB or more overflow the int cast.
 			int size = (int)zipStream.Length;
 			byte[] data = new byte[size];
-			// A single Read may return fewer bytes than requested; the count is kept but never
-			// checked.
-			int i = zipStream.Read(data, 0, size);
+			// A single Read may return fewer bytes than requested, so reading goes on until the
+			// buffer is full or the stream ends.
+			int i = 0;
+			int read;
+			while (i < size && (read = zipStream.Read(data, i, size - i)) > 0)
+			{
+				i += read;
+			}
 
 			using (ZipInputStream inStream = new ZipInputStream(new MemoryStream(data)))
 			{
@@ -111,6 +118,9 @@ namespace LeftImage
 
 								outStream.Write(imageData, 0, bufferSize);
 							}
+
+							// Decoding starts from the stream's position, so it is rewound first.
+							outStream.Position = 0;
 
 							try
 							{

@@ -32,16 +32,18 @@ namespace LeftImage.Optimizers
             int differenceWidth = width - maxW;
             int differenceHeight = height - maxH;
 
-            // Breaks the tie for a square image with equal overshoot so the width branch is taken.
-            if (width.Equals(height) && differenceWidth.Equals(differenceHeight))
+            // Breaks the tie when both sides exceed their limits in the same proportion, so the width
+            // branch is taken.
+            if (((long)differenceWidth * maxH).Equals((long)differenceHeight * maxW))
             {
                 differenceWidth += 1;
             }
 
-            // Shrinks along the side that exceeds its limit by more pixels; with one limit null
+            // Shrinks along the side that exceeds its limit in the larger proportion (each difference
+            // weighed by the other side's limit), so neither limit is exceeded; with one limit null
             // only the other side is considered.
-            bool resizeForWidth = maxW > 0 && width > maxW && differenceWidth > -1 && (differenceWidth > differenceHeight || maxHeight == null);
-            bool resizeForHeight = maxH > 0 && height > maxH && differenceHeight > -1 && (differenceHeight > differenceWidth || maxWidth == null);
+            bool resizeForWidth = maxW > 0 && width > maxW && differenceWidth > -1 && ((long)differenceWidth * maxH > (long)differenceHeight * maxW || maxHeight == null);
+            bool resizeForHeight = maxH > 0 && height > maxH && differenceHeight > -1 && ((long)differenceHeight * maxW > (long)differenceWidth * maxH || maxWidth == null);
 
             if (resizeForWidth || resizeForHeight)
             {
@@ -73,6 +75,7 @@ namespace LeftImage.Optimizers
             graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
 
             graphics.DrawImage(originalImage, 0, 0, width, height);
+            graphics.Dispose();
 
             return resizedImg;
         }

@@ -35,6 +35,8 @@ namespace LeftImage.Tests
 
             Go("ImageWidth=200&ImageHeight=100&DoAutoFix=true", "fix.png", Pictures.Png(400, 400));
             Assert.Equal(new Size(100, 100), Saved("fix.png").Size);
+            // Max refuses only what is larger.
+            Assert.Equal("BeforeSave ItemSave AfterSave", Go("ImageWidth=200&ImageHeight=100", "less.png", Pictures.Png(100, 50)));
         }
 
         [Fact]
@@ -72,6 +74,8 @@ namespace LeftImage.Tests
         {
             Assert.Contains("(jpeg|jpg|png|gif|bmp){1}$", app.Get("/Control.aspx", ""));
             Assert.Contains("(jpeg|jpg|png|gif|bmp|zip){1}$", app.Get("/Control.aspx", "AllowZip=true"));
+            // The example's page, posted back without its button, still renders the validator.
+            Assert.Contains("clientvalidationfunction = \"isImageExtensionCheck\"", app.Post("/Default.aspx", "", "a.png", "image/png", Pictures.Png(10, 10)));
         }
     }
 }

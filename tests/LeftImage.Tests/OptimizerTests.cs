@@ -13,6 +13,9 @@ namespace LeftImage.Tests
         {
             var image = Pictures.Halves(400, 200).Resize(100, 100);
             Assert.Equal(new Size(100, 50), image.OptimizedBitmap.Size);
+            // The height exceeds its limit by fewer pixels, or by as many, but in the larger proportion.
+            Assert.Equal(new Size(783, 600), Resizer.Resize(Pictures.Halves(900, 690), 800, 600).Size);
+            Assert.Equal(new Size(150, 100), Resizer.Resize(Pictures.Halves(300, 200), 200, 100).Size);
         }
 
         [Fact]

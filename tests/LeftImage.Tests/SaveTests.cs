@@ -67,6 +67,7 @@ namespace LeftImage.Tests
             image.Save();
             image.Scale(50);
             Assert.Equal(200, image.OptimizedBitmap.Width);
+            Assert.Equal(new Size(400, 200), new Size(image.Width, image.Height));
             Assert.Equal(100, Image.FromFile(Path.Combine(folder, "e.png")).Width);
         }
 

@@ -42,6 +42,8 @@ namespace LeftImage.Tests
             File.WriteAllBytes(zipFile, Zip());
 
             var zip = new ZipImage(zipFile);
+            // The zip file is closed again: nothing else holds it.
+            File.Open(zipFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             Assert.Equal(new[] { "one.png", "two.png" }, zip.Images.Select(i => i.FileName));
             Assert.All(zip.Images, i => Assert.IsType<GenericImage>(i));
 
