@@ -351,14 +351,15 @@ namespace LeftImage
             if (!(ImageWidth == null && ImageHeight == null))
             {
                 resizeMatch = true;
+                bool isMax = SizeRestriction.ToLower().Equals("max");
 
                 // Under "Fixed" any difference counts as a mismatch; under "Max" only a larger side.
-                if (ImageWidth != null && !ImageWidth.Value.Equals(img.OriginalBitmap.Width) && !(SizeRestriction.ToLower().Equals("max") && img.OriginalBitmap.Width < ImageWidth.Value))
+                if (ImageWidth != null && (isMax ? img.OriginalBitmap.Width > ImageWidth.Value : !ImageWidth.Value.Equals(img.OriginalBitmap.Width)))
                 {
                     resizeMatch = false;
                 }
 
-                if (ImageHeight != null && !ImageHeight.Value.Equals(img.OriginalBitmap.Height) && !(SizeRestriction.ToLower().Equals("max") && img.OriginalBitmap.Height < ImageHeight.Value))
+                if (ImageHeight != null && (isMax ? img.OriginalBitmap.Height > ImageHeight.Value : !ImageHeight.Value.Equals(img.OriginalBitmap.Height)))
                 {
                     resizeMatch = false;
                 }
@@ -366,7 +367,7 @@ namespace LeftImage
                 if (!resizeMatch)
                 {
                     // Auto fix applies only under "Max"; with "Fixed" a mismatch always throws.
-                    if (DoAutoFix && SizeRestriction.ToLower().Equals("max"))
+                    if (DoAutoFix && isMax)
                     {
                         img.Resize(ImageWidth, ImageHeight);
                         // Promotes the resized bitmap so later effects start from it rather than

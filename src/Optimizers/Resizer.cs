@@ -29,21 +29,22 @@ namespace LeftImage.Optimizers
             int width = (!originalImage.Size.IsEmpty) ? originalImage.Size.Width : maxW;
             int height = (!originalImage.Size.IsEmpty) ? originalImage.Size.Height : maxH;
 
-            int differenceWidth = width - maxW;
-            int differenceHeight = height - maxH;
+            // Each overshoot is weighed by the other side's limit, so comparing them compares
+            // width / maxW with height / maxH.
+            long differenceWidth = (long)(width - maxW) * maxH;
+            long differenceHeight = (long)(height - maxH) * maxW;
 
             // Breaks the tie when both sides exceed their limits in the same proportion, so the width
             // branch is taken.
-            if (((long)differenceWidth * maxH).Equals((long)differenceHeight * maxW))
+            if (differenceWidth.Equals(differenceHeight))
             {
                 differenceWidth += 1;
             }
 
-            // Shrinks along the side that exceeds its limit in the larger proportion (each difference
-            // weighed by the other side's limit), so neither limit is exceeded; with one limit null
-            // only the other side is considered.
-            bool resizeForWidth = maxW > 0 && width > maxW && differenceWidth > -1 && ((long)differenceWidth * maxH > (long)differenceHeight * maxW || maxHeight == null);
-            bool resizeForHeight = maxH > 0 && height > maxH && differenceHeight > -1 && ((long)differenceHeight * maxW > (long)differenceWidth * maxH || maxWidth == null);
+            // Shrinks along the side that exceeds its limit in the larger proportion, so neither limit
+            // is exceeded; with one limit null only the other side is considered.
+            bool resizeForWidth = maxW > 0 && width > maxW && differenceWidth > -1 && (differenceWidth > differenceHeight || maxHeight == null);
+            bool resizeForHeight = maxH > 0 && height > maxH && differenceHeight > -1 && (differenceHeight > differenceWidth || maxWidth == null);
 
             if (resizeForWidth || resizeForHeight)
             {
