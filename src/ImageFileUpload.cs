@@ -141,7 +141,7 @@ namespace LeftImage
 
                 // The comparison is case sensitive, so "top" falls back to "Center" even though
                 // the switch below lowercases.
-                if (crop == null || (crop != null && !supportedValues.Contains(crop)))
+                if (crop == null || !supportedValues.Contains(crop))
                 {
                     crop = "Center";
                 }
@@ -186,7 +186,7 @@ namespace LeftImage
 
                 var size = (string)ViewState["SizeRestriction"];
                 // Case sensitive: "max" or "fixed" in lower case reads back as "Max".
-                if (size != null && ((size != null && supportedValues.Contains(size))))
+                if (size != null && supportedValues.Contains(size))
                 {
                     return size;
                 }
@@ -207,9 +207,7 @@ namespace LeftImage
         {
             get
             {
-                bool allowSave = ViewState["AllowZip"] != null && (bool)ViewState["AllowZip"];
-
-                return allowSave;
+                return ViewState["AllowZip"] != null && (bool)ViewState["AllowZip"];
             }
             set
             {
@@ -223,9 +221,7 @@ namespace LeftImage
         {
             get
             {
-                bool allowSave = ViewState["DoAutoFix"] != null && (bool)ViewState["DoAutoFix"];
-
-                return allowSave;
+                return ViewState["DoAutoFix"] != null && (bool)ViewState["DoAutoFix"];
             }
             set
             {
@@ -239,9 +235,7 @@ namespace LeftImage
         {
             get
             {
-                bool allowSave = ViewState["DoResize"] != null && (bool)ViewState["DoResize"];
-
-                return allowSave;
+                return ViewState["DoResize"] != null && (bool)ViewState["DoResize"];
             }
             set
             {
@@ -255,9 +249,7 @@ namespace LeftImage
         {
             get
             {
-                bool allowSave = ViewState["DoCrop"] != null && (bool)ViewState["DoCrop"];
-
-                return allowSave;
+                return ViewState["DoCrop"] != null && (bool)ViewState["DoCrop"];
             }
             set
             {
@@ -271,9 +263,7 @@ namespace LeftImage
         {
             get
             {
-                bool allowSave = ViewState["DoScale"] != null && (bool)ViewState["DoScale"];
-
-                return allowSave;
+                return ViewState["DoScale"] != null && (bool)ViewState["DoScale"];
             }
             set
             {
@@ -287,9 +277,7 @@ namespace LeftImage
         {
             get
             {
-                bool allowSave = ViewState["DoRotate"] != null && (bool)ViewState["DoRotate"];
-
-                return allowSave;
+                return ViewState["DoRotate"] != null && (bool)ViewState["DoRotate"];
             }
             set
             {
@@ -350,7 +338,6 @@ namespace LeftImage
             // The size rules apply only when a width or height is set.
             if (!(ImageWidth == null && ImageHeight == null))
             {
-                resizeMatch = true;
                 bool isMax = SizeRestriction.ToLower().Equals("max");
 
                 // Under "Fixed" any difference counts as a mismatch; under "Max" only a larger side.
@@ -381,9 +368,9 @@ namespace LeftImage
                         resizeExceptionMessage += "The image must be";
                         // Example: width 200 and height 100 give "The image must be 200 pixels
                         // wide and 100 pixels tall".
-                        resizeExceptionMessage += (ImageWidth.HasValue) ? String.Format(" {0} pixels wide", ImageWidth.Value.ToString()) : String.Empty;
+                        resizeExceptionMessage += (ImageWidth.HasValue) ? String.Format(" {0} pixels wide", ImageWidth.Value) : String.Empty;
                         resizeExceptionMessage += (ImageWidth.HasValue && ImageHeight.HasValue) ? " and" : String.Empty;
-                        resizeExceptionMessage += (ImageHeight.HasValue) ? String.Format(" {0} pixels tall", ImageHeight.Value.ToString()) : String.Empty;
+                        resizeExceptionMessage += (ImageHeight.HasValue) ? String.Format(" {0} pixels tall", ImageHeight.Value) : String.Empty;
 
                         throw new FormatException(resizeExceptionMessage);
                     }
