@@ -32,8 +32,8 @@ namespace LeftImage.Optimizers
 			int newHeight = cropHeight.HasValue ? cropHeight.Value : originalHeight;
 			var anchor = cropAnchor.HasValue ? cropAnchor.Value : CropAnchorPosition.Center;
 
-			int offsetX = 0;
-			int offsetY = 0;
+			int scaledWidth = 0;
+			int scaledHeight = 0;
 
 			int cropX = 0;
 			int cropY = 0;
@@ -88,10 +88,10 @@ namespace LeftImage.Optimizers
 			}
 
 			// New size.
-			offsetX = (int)(originalWidth * bitmapRatio);
+			scaledWidth = (int)(originalWidth * bitmapRatio);
 			// The scaled size of the source, which is at least the box size on both axes apart
 			// from truncation.
-			offsetY = (int)(originalHeight * bitmapRatio);
+			scaledHeight = (int)(originalHeight * bitmapRatio);
 
 			Bitmap newBitmap;
 			try
@@ -105,7 +105,7 @@ namespace LeftImage.Optimizers
 				using (Graphics graphicsHandle = Graphics.FromImage(newBitmap))
 				{
 					graphicsHandle.InterpolationMode = InterpolationMode.HighQualityBicubic;
-					graphicsHandle.DrawImage(originalBitmap, new Rectangle(cropX, cropY, offsetX, offsetY),
+					graphicsHandle.DrawImage(originalBitmap, new Rectangle(cropX, cropY, scaledWidth, scaledHeight),
 						new Rectangle(0, 0, originalWidth, originalHeight), GraphicsUnit.Pixel);
 				}
 			}

@@ -20,14 +20,12 @@ namespace LeftImage.Optimizers
         /// <returns></returns>
         public static System.Drawing.Bitmap Resize(System.Drawing.Bitmap originalBitmap, int? maxWidth, int? maxHeight)
         {
-            var originalImage = originalBitmap;
-
             // A missing limit becomes 0, which disables resizing along that side.
             var maxH = (maxHeight.HasValue) ? maxHeight.Value : 0;
             var maxW = (maxWidth.HasValue) ? maxWidth.Value : 0;
 
-            int width = (!originalImage.Size.IsEmpty) ? originalImage.Size.Width : maxW;
-            int height = (!originalImage.Size.IsEmpty) ? originalImage.Size.Height : maxH;
+            int width = (!originalBitmap.Size.IsEmpty) ? originalBitmap.Size.Width : maxW;
+            int height = (!originalBitmap.Size.IsEmpty) ? originalBitmap.Size.Height : maxH;
 
             // Each overshoot is weighed by the other side's limit, so comparing them compares
             // width / maxW with height / maxH.
@@ -50,17 +48,15 @@ namespace LeftImage.Optimizers
             {
                 if (resizeForWidth)
                 {
-                    int size = width;
                     // Example: 1000x500 with max width 400 gives ratio 2.5, so the result is
                     // 400x200.
-                    decimal ratio = Math.Abs(size / (decimal)maxWidth.Value);
+                    decimal ratio = Math.Abs(width / (decimal)maxWidth.Value);
                     width = maxW;
                     height = (int)Math.Round((decimal)height / ratio);
                 }
                 else
                 {
-                    int size = height;
-                    decimal ratio = Math.Abs(size / (decimal)maxHeight.Value);
+                    decimal ratio = Math.Abs(height / (decimal)maxHeight.Value);
                     height = maxH;
                     width = (int)Math.Round((decimal)width / ratio);
                 }
@@ -69,13 +65,13 @@ namespace LeftImage.Optimizers
 
             // This constructor already scales the image; the draw below repaints it with bicubic
             // quality.
-            var resizedImg = new System.Drawing.Bitmap(originalImage, width, height);
+            var resizedImg = new System.Drawing.Bitmap(originalBitmap, width, height);
             System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(resizedImg);
 
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
 
-            graphics.DrawImage(originalImage, 0, 0, width, height);
+            graphics.DrawImage(originalBitmap, 0, 0, width, height);
             graphics.Dispose();
 
             return resizedImg;

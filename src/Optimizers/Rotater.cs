@@ -23,7 +23,7 @@ namespace LeftImage.Optimizers
 
             // A null angle gives a 0° rotation, which still returns a new copy of the bitmap.
             float angle = angleValue.HasValue ? angleValue.Value : 0;
-            System.Drawing.Color backgroundcolor = backgroundColor.HasValue ? backgroundColor.GetValueOrDefault() : Color.Transparent;
+            System.Drawing.Color backgroundcolor = backgroundColor.HasValue ? backgroundColor.Value : Color.Transparent;
 
             if (image == null)
             throw new ArgumentNullException("image");

@@ -19,7 +19,7 @@ namespace LeftImage.Optimizers
             var iPercent = percent.HasValue ? percent.Value : 0;
             // Example: 50 gives 0.5; a null percent gives 0, which yields a zero-sized bitmap and
             // makes the constructor throw.
-            float decPercent = (float)(iPercent / 100f);
+            float decPercent = iPercent / 100f;
 
             int sourceWidth = originalBitmap.Width;
             int sourceHeight = originalBitmap.Height;
