@@ -178,7 +178,7 @@ namespace LeftImage
 		{
 			foreach (IImageBase image in Images)
 			{
-				if (!string.IsNullOrEmpty(path)) { image.Path = path; };
+				if (!string.IsNullOrEmpty(path)) { image.Path = path; }
 				// Save(path) keeps each image's entry name, so entries in different zip folders
 				// that share a file name overwrite each other.
 				image.FinalPathInfo = image.Process(defaultInfo).Save(path);

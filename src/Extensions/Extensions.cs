@@ -220,7 +220,7 @@ namespace LeftImage.Extensions
             // type System.Drawing can read.
             return ImageBase.IsSupportedFormat(image, format);
         }
-        #endregion Image Extensions
+        #endregion Bitmap Extensions
 
         #region Interface Extensions
         /// <summary>
